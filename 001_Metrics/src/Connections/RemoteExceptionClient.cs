@@ -11,7 +11,7 @@ namespace Connections
     [ConstructClass(ConstructType.SingleObjectConstruction)]
     public class RemoteExceptionClient : Remotable, IBoundaryExceptionService
     {
-        public event ExceptionHandler BoundaryError
+        public event ExceptionHandler BoundaryException
         {
             add => SubscribeEvent(value, "BoundaryException");
             remove => UnsubscribeEvent(value, "BoundaryException");

@@ -400,7 +400,7 @@ namespace Metrics
                 var parsedIP = ConvertFromIPString(file.Address);
                 // A name that parses as a host name or address, or is a dash placeholder, is
                 // treated as an address, not a friendly name.
-                var knownIP = Uri.CheckHostName(file.Name) != UriHostNameType.Unknown || file.Name == Constants.dash || file.Name == Constants.dashdash;
+                var knownIP = Uri.CheckHostName(file.Name) != UriHostNameType.Unknown || file.Name == Constants.dash || file.Name == Constants.dashDash;
 
                 //display the known name if it exists
                 string hostName = null;

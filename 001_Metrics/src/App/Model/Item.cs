@@ -1,0 +1,9 @@
+namespace App.Model
+{
+	/// <summary>
+	/// One entry of a batch.
+	/// </summary>
+	public class Item
+	{
+	}
+}

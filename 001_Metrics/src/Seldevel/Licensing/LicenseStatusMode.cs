@@ -1,0 +1,8 @@
+namespace Seldevel.Licensing
+{
+    public enum LicenseStatusMode
+    {
+        Licensed,
+        Free
+    }
+}

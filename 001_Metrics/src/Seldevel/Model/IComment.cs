@@ -1,0 +1,9 @@
+using System;
+
+namespace Seldevel.Model
+{
+    public interface IComment
+    {
+        DateTime Date { get; }
+    }
+}
