@@ -39,6 +39,7 @@ namespace Loading
 			// Free mode keeps at most 1000 records; -1 passes no trim limit.
 			int trimAt = AppHost.D().IsFreeMode() ? 1000 : -1;
 			IProgressInfo p = AppHost.B().CreateProgressInfo();
+			ctsForCancel.Token.Register(p.CancelTokenSource.Cancel);
 			p.ProgressChanged += (E) => { progressView.SetProgress(E.ProgressPercent);};
 			Task<string> getCollectorID =
 				Task.Run<string>(() =>
@@ -49,7 +50,7 @@ namespace Loading
 							trimAt,
 							false,
 							null,
-							null,
+							serialiazationKey,
 							false);
 				}
 				);
