@@ -47,8 +47,8 @@ namespace Tests
             Assert.Equal(new[] { 1, 3, 0, 0, 0, 0 }, columns.Select(c => c.H()));
             Assert.Equal(new[] { 40f, float.NaN, 12f, 13f, 20f, float.NaN }, columns.Select(c => c.B()));
             Assert.Equal(new[] { 50f, float.NaN, 16f, 13f, 20f, float.NaN }, columns.Select(c => c.b()));
-            // The fifth column's 20 is smoothed down to its lower neighbour.
-            Assert.Equal(new[] { 45f, FloatSentinels.MessageTypeOffline, 14f, 13f, 13f, FloatSentinels.jm }, columns.Select(c => c.a()));
+            // Each column keeps its own latency; the fifth column's 20 is not its lower neighbour's 13.
+            Assert.Equal(new[] { 45f, FloatSentinels.MessageTypeOffline, 14f, 13f, 20f, FloatSentinels.jm }, columns.Select(c => c.a()));
             Assert.Equal(60f, tracker.Resolution());
             Assert.Equal("gateway.local", tracker.DisplayName());
         }
@@ -68,6 +68,8 @@ namespace Tests
             string nl = Environment.NewLine;
             Func<int, string> head = index => "BH" + tracker.TimeAtIndex(index).ToLocalTime() + "p";
             Assert.Equal(head(3) + nl + "Bh13BI", tracker.DescribeColumn(tracker.TimeAtIndex(3), 3));
+            // The lower neighbour's 13 does not change the 20 that the fifth column reports.
+            Assert.Equal(head(4) + nl + "Bh20BI", tracker.DescribeColumn(tracker.TimeAtIndex(4), 4));
             Assert.Equal(head(2) + nl + "Bi3" + nl + "BJ14BIacBj16BIacBK2BI", tracker.DescribeColumn(tracker.TimeAtIndex(2), 2));
             Assert.Equal(head(1) + nl + "Bk" + nl + "BL100Bl", tracker.DescribeColumn(tracker.TimeAtIndex(1), 1));
             Assert.Null(tracker.DescribeColumn(T0, -1));

@@ -4,15 +4,16 @@ using Seldevel.Model;
 namespace a {
 
 /// <summary>
-/// One column of a latency graph, filled from the buckets that fall into its step. The latency
-/// and the second jitter value start as the bucket's and are then smoothed against the
-/// neighbouring columns.
+/// One column of a latency graph, filled from the buckets that fall into its step. The smoothed
+/// latency and the second jitter value start as the bucket's and are then smoothed against the
+/// neighbouring columns; the column's own latency and jitter stay as the bucket gave them.
 /// </summary>
 public class ChartColumn {
 	public	bool	bX;
 	private	int	index;
 	private	bool	lineBreak;
 	private	float	latency;
+	private	float	smoothedLatency;
 	private	float	minimum;
 	private	float	maximum;
 	private	float	jitter;
@@ -38,6 +39,7 @@ public class ChartColumn {
 		this.index	= -1;
 		this.lineBreak	= false;
 		this.latency	= FloatSentinels.jm;
+		this.smoothedLatency	= FloatSentinels.jm;
 		this.smoothedJitter	= FloatSentinels.jm;
 		this.minimum	= float.NaN;
 		this.maximum	= float.NaN;
@@ -66,8 +68,12 @@ public class ChartColumn {
 		this.lineBreak	= value;
 	}
 
+	/// <summary>
+	/// Sets the latency and starts the smoothed latency at the same value.
+	/// </summary>
 	public void A( float value ) {
 		this.latency	= value;
+		this.smoothedLatency	= value;
 	}
 
 	public	float a() {
@@ -75,7 +81,7 @@ public class ChartColumn {
 	}
 
 	public void a( float value ) {
-		this.latency	= value;
+		this.smoothedLatency	= value;
 	}
 
 	public	float B() {
