@@ -21,9 +21,6 @@ using Foundation;
 
 namespace AppKit
 {
-    /// <summary>
-    /// The user at the stand-in's screen: a test or an example queues the answers.
-    /// </summary>
     public static class User
     {
         public class Reply
@@ -212,9 +209,6 @@ namespace AppKit
 
         public nint Tag { get; set; }
 
-        /// <summary>
-        /// The title on one line, with the fixed glyph size.
-        /// </summary>
         public CGSize SizeThatFits(CGSize size)
         {
             return new CGSize(Title.Length * Screen.GlyphWidth, Screen.GlyphHeight);
@@ -259,9 +253,6 @@ namespace AppKit
 
     public class NSLayoutManager : NSObject
     {
-        /// <summary>
-        /// The glyphs of the range laid out on one line.
-        /// </summary>
         public CGRect BoundingRectForGlyphRange(NSRange range, NSTextContainer container)
         {
             return new CGRect(0, 0, range.Length * Screen.GlyphWidth, range.Length > 0 ? Screen.GlyphHeight : 0);
@@ -312,9 +303,6 @@ namespace AppKit
             NSApplication.SharedApplication.Opened(this);
         }
 
-        /// <summary>
-        /// Places the window in the middle of the screen.
-        /// </summary>
         public void Center()
         {
             Frame = new CGRect((Screen.Frame.Width - Frame.Width) / 2, (Screen.Frame.Height - Frame.Height) / 2, Frame.Width, Frame.Height);

@@ -52,12 +52,10 @@ namespace Foundation
 
     public struct NSRange
     {
-        public long Location { get; set; }
         public long Length { get; set; }
 
         public NSRange(long location, long length)
         {
-            Location = location;
             Length = length;
         }
     }
