@@ -50,6 +50,7 @@ namespace Tests
             Assert.True(bundled.IsException<FileNotFoundException>());
             // Only the recorded type's own name matches, not a base type's.
             Assert.False(bundled.IsException<IOException>());
+            Assert.False(new BundledException("given", " ").IsException<IOException>());
         }
     }
 }

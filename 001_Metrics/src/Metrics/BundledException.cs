@@ -13,7 +13,7 @@ namespace Metrics
         /// </summary>
         public bool IsOfType<TException>() where TException : Exception
         {
-            return Bundle.ExceptionType == typeof(TException).FullName;
+            return Bundle?.ExceptionType == typeof(TException).FullName;
         }
 
         /// <summary>

@@ -989,7 +989,7 @@ select item.LatencyMaximum ).Max() );
 				if ( columnStart < keyTicks - bucket.Period ) {
 					if ( keyIndex == 0 ) {
 						column.A( true );
-						bucket.AverageLatency = FloatSentinels.jm;
+						column.A( FloatSentinels.jm );
 						column.A( index );
 						column.bX = true;
 						continue;
