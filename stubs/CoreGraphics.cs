@@ -19,14 +19,12 @@ namespace CoreGraphics
 
     public struct CGRect
     {
-        public static readonly CGRect Empty = new CGRect();
+        public static readonly CGRect Null = new CGRect(double.PositiveInfinity, double.PositiveInfinity, 0, 0);
 
         public nfloat X { get; set; }
         public nfloat Y { get; set; }
         public nfloat Width { get; set; }
         public nfloat Height { get; set; }
-
-        public CGSize Size => new CGSize(Width, Height);
 
         public bool IsEmpty => Width <= 0 || Height <= 0;
 
@@ -51,8 +49,8 @@ namespace CoreGraphics
         }
 
         /// <summary>
-        /// The window's picture as it is on screen: blank here. An empty rectangle asks for the
-        /// window's own size; an unknown window gives null.
+        /// The window's picture as it is on screen: blank here. The null rectangle asks for the
+        /// window's own size; an empty one or an unknown window gives null.
         /// </summary>
         public static CGImage ScreenImage(int windowNumber, CGRect bounds)
         {
@@ -61,8 +59,8 @@ namespace CoreGraphics
             {
                 return null;
             }
-            CGRect area = bounds.IsEmpty ? window.Frame : bounds;
-            return new CGImage((int)area.Width, (int)area.Height);
+            CGRect area = double.IsInfinity(bounds.X) ? window.Frame : bounds;
+            return area.IsEmpty ? null : new CGImage((int)area.Width, (int)area.Height);
         }
     }
 }

@@ -40,6 +40,8 @@ namespace Tests
             Assert.Equal("typed", AlertHelper.PromptForText("Name", "Your name?"));
             User.Answer(0, "typed");
             Assert.Equal(string.Empty, AlertHelper.PromptForText("Name", "Your name?"));
+            User.Answer(1);
+            Assert.Equal("Ann", AlertHelper.PromptForText("Name", "Your name?", "Ann"));
         }
 
         [Fact]

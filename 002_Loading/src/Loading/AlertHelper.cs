@@ -80,6 +80,7 @@ namespace Loading
         public static void ShowButtonsAlert(string desc, string message = null, NSAlertStyle style = NSAlertStyle.Informational, params FT[] buttons)
         {
             NSAlert alert = new NSAlert();
+            alert.AlertStyle = style;
             if (message != null)
             {
                 alert.MessageText = message;
@@ -103,6 +104,7 @@ namespace Loading
         public static T ShowButtonsAlertForResult<T>(string desc, string message = null, NSAlertStyle style = NSAlertStyle.Informational, params Fs<T>[] buttons)
         {
             NSAlert alert = new NSAlert();
+            alert.AlertStyle = style;
             if (message != null)
             {
                 alert.MessageText = message;
@@ -152,6 +154,7 @@ namespace Loading
             TaskCompletionSource<T> source = new TaskCompletionSource<T>();
 
             NSAlert dialog = NSAlert.WithMessage(title, null, null, null, message);
+            dialog.AlertStyle = alertStyle;
             dialog.ShowsSuppressionButton = false;
             // Reverses the caller's array in place, so the caller sees it reordered after the
             // call.
@@ -219,6 +222,7 @@ namespace Loading
             // the alert is measured with the field included.
             NSTextField input = new NSTextField(new CGRect(0, 0, 300, 20));
             NSAlert alert = NSAlert.WithMessage(title, Strings.DialogOkayButton, Strings.DialogCancelButton, (string)null, message);
+            input.StringValue = defaultText;
             alert.AccessoryView = input;
             alert.Layout();
             nint response = alert.RunModal();

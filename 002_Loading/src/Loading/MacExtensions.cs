@@ -11,9 +11,9 @@ namespace Loading
 	{
 		public static byte[] CaptureToPng(this NSWindow window)
 		{
-			// An empty rectangle asks for the window's own bounds, captured as it is shown on
+			// The null rectangle asks for the window's own bounds, captured as it is shown on
 			// screen.
-			CGImage image = CGImage.ScreenImage((int)window.WindowNumber, CGRect.Empty);
+			CGImage image = CGImage.ScreenImage((int)window.WindowNumber, CGRect.Null);
 			NSBitmapImageRep bitmap = new NSBitmapImageRep(image);
 			NSData data = bitmap.RepresentationUsingTypeProperties(NSBitmapImageFileType.Png, null);
 			return data.ToArray();
