@@ -51,7 +51,7 @@ namespace Tests
             Assert.Equal(new[] { 45f, FloatSentinels.MessageTypeOffline, 14f, 13f, 20f, FloatSentinels.jm }, columns.Select(c => c.a()));
             Assert.Equal(60f, tracker.Resolution());
             Assert.Equal("gateway.local", tracker.DisplayName());
-            // The first column of a window begun before the data takes no bucket's values.
+            // A window begun before the data leaves the stored buckets as loaded for the next build.
             tracker.EndTime(T0.AddSeconds(105));
             tracker.RefreshSeries(true);
             tracker.BuildColumns();
